@@ -188,8 +188,7 @@ namespace LANNOLIX.Build
         {
             if (!checkASTC)
             {
-                var format = TextureFormat.ASTC_RGB_6x6;
-                supportsASTC = SystemInfo.SupportsTextureFormat(format);
+                supportsASTC = SystemInfo.SupportsTextureFormat(TextureFormat.ASTC_RGB_6x6);
                 checkASTC = true;
             }
             return supportsASTC;
