@@ -31,7 +31,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J1_GameVersionIsLoggedMissingThenLoadedOnceItIsThere()
+    public void GameVersionIsLoggedMissingThenLoadedOnceItIsThere()
     {
         GameVersionInfo missing = null;
         Assert.Contains("Unable to find GameVersionInfo in the resources folder", Capture(() => missing = GameVersionInfo.instance, true));
@@ -43,7 +43,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J2_BundleIdentifierFollowsTheLoggedCompanyIdentifier()
+    public void BundleIdentifierFollowsTheLoggedCompanyIdentifier()
     {
         Asset("GameVersion", "{'_companyIdentifier':'com.studio','bundleProductName':'game'}");
         var info = GameVersionInfo.instance;
@@ -54,7 +54,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J3_GameVersionComesFromTheSharedInstanceAndLeavesOutAnEmptyDate()
+    public void GameVersionComesFromTheSharedInstanceAndLeavesOutAnEmptyDate()
     {
         Asset("GameVersion", "{'appDisplayVersion':'2','appChangeVersion':'345','buildDate':'20210305','copyrightText':'(c) Studio'}");
         Assert.Equal("V 2.345.20210305\n(c) Studio", GameVersionInfo.instance.GetGameVersion());
@@ -68,7 +68,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J4_DeviceWithoutIdKeepsOneGuidInPlayerPrefs()
+    public void DeviceWithoutIdKeepsOneGuidInPlayerPrefs()
     {
         var info = ScriptableObject.CreateInstance<GameVersionInfo>();
         SystemInfo.deviceUniqueIdentifier = "device-7";
@@ -82,7 +82,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J5_AstcSupportIsAskedOnce()
+    public void AstcSupportIsAskedOnce()
     {
         var info = ScriptableObject.CreateInstance<GameVersionInfo>();
         Assert.False(info.CheckCompressionSupport());
@@ -92,7 +92,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J6_OverrideStandsInFrontOfTheLiveServerEnvUntilCleared()
+    public void OverrideStandsInFrontOfTheLiveServerEnvUntilCleared()
     {
         Asset("GameVersion", "{'_liveServerEnv':{'envName':'live','apiPath':'/api'}}");
         var info = GameVersionInfo.instance;
@@ -107,7 +107,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J7_AssetBundleSettingsLoadOnce()
+    public void AssetBundleSettingsLoadOnce()
     {
         Asset("AssetBundleSettings", "{'loadMethod':2,'webAssetBundleURL':'/bundles','localBundles':[{'bundleID':'ui'}]}");
         var settings = AssetBundleSettings.instance;
@@ -118,7 +118,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J7_MissingAssetBundleSettingsGiveTheDefaults()
+    public void MissingAssetBundleSettingsGiveTheDefaults()
     {
         var settings = AssetBundleSettings.instance;
         Assert.Equal(AssetBundleSettings.LoadMethod.AssetBundlesThenResources, settings.loadMethod);
@@ -128,7 +128,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J8_ReleaseGroupsAreReadFromTheLinkedTextAssetOnce()
+    public void ReleaseGroupsAreReadFromTheLinkedTextAssetOnce()
     {
         Asset("AssetBundleSettings", "{'releaseGroupsJson':'ReleaseGroups'}");
         Asset("ReleaseGroups", "{'releases':[{'releaseDateUTC':'03/15/2021 17:30:00','assetBundles':['ui','maps']}]}");
@@ -140,7 +140,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J8_ReleaseDateInAnotherFormThrowsAndKeepsNothing()
+    public void ReleaseDateInAnotherFormThrowsAndKeepsNothing()
     {
         var settings = ScriptableObject.CreateInstance<AssetBundleSettings>();
         settings.releaseGroupsJson = new TextAsset("{'releases':[{'releaseDateUTC':'2021-03-15 17:30','assetBundles':[]}]}");
@@ -149,7 +149,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J9_GameVersionRefersToItsBuildEnvAsset()
+    public void GameVersionRefersToItsBuildEnvAsset()
     {
         Assert.Equal(BuildEnv.GameEnv.DEV, BuildEnv.Make().gameEnv);
         Asset("BuildEnv", "{'gameEnv':2}");
@@ -158,7 +158,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J10_TakenServerEnvNamesAreMadeUniqueInOrder()
+    public void TakenServerEnvNamesAreMadeUniqueInOrder()
     {
         var map = new GameVersionInfo.ServerEnvEndpointMap();
         var envs = new[] { new ServerEnv(), new ServerEnv(), new ServerEnv() };
@@ -176,7 +176,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J11_BuildStepsKeepTheirOrderAndTheBaseHooksDoNothing()
+    public void BuildStepsKeepTheirOrderAndTheBaseHooksDoNothing()
     {
         var steps = new GameVersionInfo.BuildStepsList { new Step { name = "a" }, new Step { name = "b" } };
         Assert.Equal(new[] { "-a", "-b" }, steps.ConvertAll(step => step.GetCommandLineParams()));
@@ -190,7 +190,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J12_UDateTimeRoundTripsThroughItsSerializedString()
+    public void UDateTimeRoundTripsThroughItsSerializedString()
     {
         UDateTime udt = new DateTime(2021, 3, 5, 9, 7, 0);
         Assert.Equal("20210305_0907", udt.ToS3String());
